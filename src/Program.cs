@@ -67,16 +67,16 @@ namespace SSDLifeChecker
         }
         
         /// <summary>
-        /// Codes 0 to 3 get fixed texts, and every other code falls to the default text.
+        /// Codes 0 to 2 and 5 get fixed texts, and every other code falls to the default text.
         /// </summary>
         static string GetHealthStatusDescription(ushort status)
         {
             switch (status)
             {
-                case 0: return "Неизвестно";
-                case 1: return "Нормальное";
-                case 2: return "Предупреждение";
-                case 3: return "Неисправен";
+                case 0: return "Нормальное";
+                case 1: return "Предупреждение";
+                case 2: return "Неисправен";
+                case 5: return "Неизвестно";
                 default: return "Неизвестный статус";
             }
         }

@@ -67,8 +67,8 @@ namespace SSDLifeChecker.Tests
 2. Требуются права администратора
 3. Драйверы хранилища не предоставляют эту информацию
 {line}
-", Run("FriendlyName=A;MediaType=4;HealthStatus=1;EstimatedLifeRemaining=87\nFriendlyName=B;MediaType=4;HealthStatus=2\n" +
-                "FriendlyName=C;MediaType=3;HealthStatus=1;EstimatedLifeRemaining=50\n"));
+", Run("FriendlyName=A;MediaType=4;HealthStatus=0;EstimatedLifeRemaining=87\nFriendlyName=B;MediaType=4;HealthStatus=1\n" +
+                "FriendlyName=C;MediaType=3;HealthStatus=0;EstimatedLifeRemaining=50\n"));
         }
 
         [Fact]
@@ -83,9 +83,9 @@ namespace SSDLifeChecker.Tests
         {
             // The last SSD has no HealthStatus and prints no health line
             string output = Run("MediaType=4;HealthStatus=0\nMediaType=4;HealthStatus=1\nMediaType=4;HealthStatus=2\n" +
-                "MediaType=4;HealthStatus=3\nMediaType=4;HealthStatus=9\nMediaType=4\n");
+                "MediaType=4;HealthStatus=5\nMediaType=4;HealthStatus=9\nMediaType=4\n");
             const string Health = "Статус здоровья: ";
-            Assert.Equal(new[] { "Неизвестно", "Нормальное", "Предупреждение", "Неисправен", "Неизвестный статус" },
+            Assert.Equal(new[] { "Нормальное", "Предупреждение", "Неисправен", "Неизвестно", "Неизвестный статус" },
                 output.Split('\n').Where(line => line.StartsWith(Health)).Select(line => line.Substring(Health.Length)));
         }
     }
