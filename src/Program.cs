@@ -35,12 +35,12 @@ namespace SSDLifeChecker
                         // Получаем информацию о ресурсе SSD
                         if (disk["EstimatedLifeRemaining"] != null)
                         {
-                            ushort wear = (ushort)disk["EstimatedLifeRemaining"];
-                            Console.WriteLine($"Оставшийся ресурс SSD: {wear}%");
-                            // The variable holds the remaining lifetime, not wear. For example, 87
+                            ushort remaining = (ushort)disk["EstimatedLifeRemaining"];
+                            Console.WriteLine($"Оставшийся ресурс SSD: {remaining}%");
+                            // The variable holds the remaining lifetime. For example, 87
                             // prints 13% wear. The subtraction is done in int, so values above 100
                             // give a negative result instead of wrapping.
-                            Console.WriteLine($"Износ SSD: {100 - wear}%");
+                            Console.WriteLine($"Износ SSD: {100 - remaining}%");
                         }
                         else
                         {
